@@ -313,8 +313,8 @@ public class PromoteEngine : MonoBehaviour, Engine {
 
     string GetFilePath()
     {
-        // All saved promotion images share this one directory prefix.
-        return "jar:file://" + Application.dataPath + "!/assets/";
+        // All saved promotion images share the engine's folder for files the app writes.
+        return Application.persistentDataPath + "/";
     }
     string GetFileName(string url)
     {
