@@ -59,4 +59,33 @@ public static class Scene
         rate.rateDlgPrefab = dlg;
         return rate;
     }
+
+    /// <summary>
+    /// The banner panel, hidden, holds the picture, a button to the store, and a close button.
+    /// </summary>
+    public static PromoteEngine image(string configBaseUrl)
+    {
+        newScene();
+        var promote = engine<PromoteEngine>();
+        promote.mMode = PromoteEngine.PromoteMode.MODE_IMAGE;
+        promote.configBaseUrl = configBaseUrl;
+        promote.mImagePanel = ui("ImagePanel", null);
+        promote.mImagePanel.SetActive(false);
+        promote.mPicImage = button("Pic", promote.mImagePanel.transform, promote.openAppStoreUrl).AddComponent<Image>();
+        button("Close", promote.mImagePanel.transform, promote.hidePromotePanel);
+        return promote;
+    }
+
+    /// <summary>
+    /// The icon panel prefab has a size, its PromoteIconPanel, and a child Image that clicks it.
+    /// </summary>
+    public static PromoteEngine icon()
+    {
+        var panel = ui("IconPanel", newScene(), typeof(PromoteIconPanel));
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(200, 100);
+        button("Icon", panel.transform, panel.GetComponent<PromoteIconPanel>().onIconClick).AddComponent<Image>();
+        var promote = engine<PromoteEngine>();
+        promote.iconPanelPrefab = panel;
+        return promote;
+    }
 }

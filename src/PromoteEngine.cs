@@ -10,6 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class PromoteEngine : MonoBehaviour, Engine {
     public string appName = "PlatBoy";
+    public string configBaseUrl = "https://promote.example/promote/game/";
     private Texture2D newTexture;
     public Image mPicImage;
     public GameObject mImagePanel;
@@ -120,7 +121,7 @@ public class PromoteEngine : MonoBehaviour, Engine {
     System.Collections.IEnumerator LoadNetworkConfig()
     {
         // The appName field selects which promotion config the server returns.
-        string url = "https://promote.example/promote/game/" + appName;
+        string url = configBaseUrl + appName;
         WWW www = new WWW(url);
         while (!www.isDone)
         {
@@ -154,6 +155,12 @@ public class PromoteEngine : MonoBehaviour, Engine {
         // The icon is stored under the hash of its URL, so a changed URL gets a new file name.
         var imgPath = GetFilePath() + GetFileName(mIconUrl);
 
+        // An icon already saved for this URL is shown from its file instead of downloading it again.
+        if (File.Exists(imgPath))
+        {
+            StartCoroutine(loadLocalIcon());
+            yield break;
+        }
         WWW www = new WWW(mIconUrl);
         while (!www.isDone)
         {
