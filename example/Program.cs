@@ -49,12 +49,29 @@ switch (scenario)
             Debug.Log("icon shown: " + (panel.transform.localScale.x > 0));
         }
         break;
+    case "shop":
+        var shop = Scene.shop();
+        MonoBehaviour.StepFrame();
+        int raised = 0;
+        shop.onPurchaseComplete += (sender, e) => raised++;
+        shop.showShopDialog();
+        var dialog = GameObject.Find("ShopDlg(Clone)");
+        Debug.Log("shop shown: " + dialog.activeSelf + "; click purchase");
+        Scene.click(dialog, 0);
+        Debug.Log("onPurchaseComplete raised: " + raised + "; click restore");
+        Scene.click(dialog, 1);
+        Debug.Log("onPurchaseComplete raised: " + raised + "; hide the shop");
+        shop.hideShopDialog();
+        Debug.Log("shop shown: " + dialog.activeSelf + "; open the shop");
+        shop.showShopDialog();
+        Debug.Log("shop shown: " + dialog.activeSelf + ", built again: " + (GameObject.Find("ShopDlg(Clone)") != dialog));
+        break;
     case "review":
         Debug.Log("the game asks for a review");
         NativeReviewRequest.RequestReview();
         break;
     default:
-        Debug.Log("usage: dotnet run --project example -- rate ok|no | image BASE_URL | icon ICON_URL STORE_URL | review");
+        Debug.Log("usage: dotnet run --project example -- rate ok|no | image BASE_URL | icon ICON_URL STORE_URL | shop | review");
         return 1;
 }
 return 0;

@@ -88,4 +88,21 @@ public static class Scene
         promote.iconPanelPrefab = panel;
         return promote;
     }
+
+    /// <summary>
+    /// Two consumables with their rewards, one non-consumable, and the shop dialog prefab: an Image
+    /// with the purchase and restore buttons.
+    /// </summary>
+    public static PurchaseEngine shop()
+    {
+        var dlg = ui("ShopDlg", newScene(), typeof(Image));
+        ui("Purchase", dlg.transform, typeof(Button));
+        ui("Restore", dlg.transform, typeof(Button));
+        var purchase = engine<PurchaseEngine>();
+        purchase.kConsumProductIds = new[] { "coins_100", "coins_500" };
+        purchase.kRewardCoins = new[] { 100, 500 };
+        purchase.kNonConsumProductIds = new[] { "no_ads" };
+        purchase.shopDlgPrefab = dlg;
+        return purchase;
+    }
 }

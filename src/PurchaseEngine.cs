@@ -27,26 +27,32 @@ public class PurchaseEngine : MonoBehaviour
     private Button restoreBtn;
     void Start()
     {
+        Billing.purchaseComplete += purchaseComplete;
     }
     void OnDestroy()
     {
+        Billing.purchaseComplete -= purchaseComplete;
     }
 
     public void buyProduct(int i)
     {
+        realBuyProduct(i);
     }
 
     public void realBuyProduct(int id)
     {
+        Billing.purchase(kConsumProductIds[id]);
     }
 
 
     public void restoreProduct()
     {
+        realRestoreProduct();
     }
 
     public void realRestoreProduct()
     {
+        Billing.restore(kNonConsumProductIds);
     }
     /// <summary>
     /// Re-raises the event with this engine as sender, passing the original args through.
@@ -93,6 +99,9 @@ public class PurchaseEngine : MonoBehaviour
             CheckGameObject(shopDlg);
             CheckGameObject(purchaseBtn);
             CheckGameObject(restoreBtn);
+            // The dialog is built here at run time, so its buttons are joined here, once.
+            purchaseBtn.onClick.AddListener(() => buyProduct(0));
+            restoreBtn.onClick.AddListener(restoreProduct);
 
         }
         shopDlg.SetActive(true);
