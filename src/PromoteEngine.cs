@@ -127,13 +127,15 @@ public class PromoteEngine : MonoBehaviour, Engine {
         {
             yield return new WaitForEndOfFrame();
         }
+        // A failed request keeps the config cached by an earlier one.
         if (www.error != null)
         {
             Debug.LogError(www.error);
         }
-        // The response text is stored even when the request failed, replacing any earlier cached
-        // config.
-        PlayerPrefs.SetString(KEY_LOCAL_CONF, www.text);
+        else
+        {
+            PlayerPrefs.SetString(KEY_LOCAL_CONF, www.text);
+        }
         LoadLocalConfig();
     }
 
@@ -275,7 +277,11 @@ public class PromoteEngine : MonoBehaviour, Engine {
             WWW www = new WWW(mPicUrl);
             yield return www;
 
-            // There is no error check on this download, unlike GetIcon.
+            if (www.error != null)
+            {
+                Debug.LogError(www.error);
+                yield break;
+            }
             newTexture = www.texture;
 
             byte[] pngData = newTexture.EncodeToPNG();

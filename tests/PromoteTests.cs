@@ -8,11 +8,11 @@ public class PromoteTests : SceneTest
 
     private static bool shown(PromoteIconPanel panel) => panel.transform.localScale.x > 0;
 
-    private PromoteEngine showBanner()
+    private PromoteEngine showBanner(string picture = "banner.png")
     {
         var dir = Path.Combine(Application.persistentDataPath, "server/");
         Directory.CreateDirectory(dir);
-        File.WriteAllText(dir + "PlatBoy", "{\"name\": \"PlatBoy\", \"pic_url\": \"" + sServer + "banner.png\", \"app_url\": \"https://store.example/app\"}");
+        File.WriteAllText(dir + "PlatBoy", "{\"name\": \"PlatBoy\", \"pic_url\": \"" + sServer + picture + "\", \"app_url\": \"https://store.example/app\"}");
         var engine = Scene.image("file://" + dir);
         MonoBehaviour.StepFrame();
         return engine;
@@ -62,6 +62,9 @@ public class PromoteTests : SceneTest
     [Fact]
     public void nothingShowsWhenADownloadFailsOrTheIconConfigComesBeforeThePanel()
     {
+        Assert.False(showBanner("missing.png").mImagePanel.activeSelf);
+        Assert.DoesNotContain("PromoteShow", Log);
+
         var engine = Scene.image(sServer + "missing/");
         MonoBehaviour.StepFrame();
         Assert.False(engine.mImagePanel.activeSelf);
