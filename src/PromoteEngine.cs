@@ -333,8 +333,7 @@ public class PromoteEngine : MonoBehaviour, Engine {
     {
         // The name is just the decimal string.GetHashCode of the URL, so it can be negative and
         // may differ between runtimes.
-        var res = url.GetHashCode() + string.Empty;
-        return res;
+        return url.GetHashCode() + string.Empty;
     }
 
     public void hidePromotePanel()

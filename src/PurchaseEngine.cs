@@ -84,7 +84,7 @@ public class PurchaseEngine : MonoBehaviour
                 CanvasScaler cs = layerObj.AddComponent<CanvasScaler>();
                 cs.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
 
-                var graphic = layerObj.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+                layerObj.AddComponent<UnityEngine.UI.GraphicRaycaster>();
             }
             shopDlg = Instantiate(shopDlgPrefab) as GameObject;
             shopDlg.transform.parent = canvas.transform;
